@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace TeltaVan
+{
+    /// <summary>
+    /// Parses command-line switches into BatchMode state, then always opens FormMain; batch vs.
+    /// interactive is decided by BatchMode.IsRunningInBatchMode, not here.
+    /// </summary>
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            try
+            {
+                // Remembers the last switch seen so each following non-switch value is routed to
+                // it; values before any switch are ignored.
+                string argument = "";
+                BatchMode.IsRunningInBatchMode = false;
+                BatchMode.imgfilenameList = new List<string>();
+                // Order matters: -d must precede -f, because file names and patterns are combined
+                // with the directory at the moment they are read.
+                foreach (string var in args)
+                { 
+                    if (var == "-d")
+                    {
+                        argument = "-d";
+                        BatchMode.IsRunningInBatchMode = true;
+                    }
+                    else if (var == "-f")
+                    {
+                        argument = "-f";
+                        BatchMode.IsRunningInBatchMode = true;
+                    }
+                    else if (var == "-ex")
+                    {
+                        argument = "-ex";
+                    }
+                    else if (var == "-ey")
+                    {
+                        argument = "-ey";
+                    }
+                    else if (argument == "-d")
+                    {
+                        BatchMode.imgFileDirectory = var;
+                    }
+                    else if (argument == "-ex")
+                    {
+                        // Margins must be integers; a non-numeric value throws and ends in the
+                        // message box without opening the window.
+                        BatchMode.xExtendPct = int.Parse(var);
+                    }
+                    else if (argument == "-ey")
+                    {
+                        BatchMode.yExtendPct = int.Parse(var);
+                    }
+                    else if (argument == "-f")
+                    {
+                        // A wildcard is expanded against the directory immediately; a pattern
+                        // matching nothing adds no files.
+                        if (var.Contains("*"))
+                        {
+                            string[] f = System.IO.Directory.GetFiles(BatchMode.imgFileDirectory, var);
+                            foreach (string a in f)
+                            {
+                                BatchMode.imgfilenameList.Add(a);
+                            }
+                        }
+                        else
+                        {
+                            string fullpathname = System.IO.Path.Combine(BatchMode.imgFileDirectory, var);
+                            BatchMode.imgfilenameList.Add(fullpathname);
+                        }
+                    }
+                } 
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                Application.Run(new FormMain());
+            }
+            catch(Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+    }
+}
