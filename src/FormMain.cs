@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 
 namespace TeltaVan
@@ -31,6 +32,12 @@ namespace TeltaVan
             Log.Enabled = true;
             Log.OnUpdate += ShowLog;
             Disposed += (s, e) => Log.OnUpdate -= ShowLog;
+            Load += (s, e) =>
+            {
+                if (!BatchMode.IsRunningInBatchMode) return;
+                Try(RunBatch);
+                Close();
+            };
         }
 
         public DetectionResult Detect()
@@ -46,6 +53,28 @@ namespace TeltaVan
             picture.Image = bitmap;
             Log.Write(Path.GetFileName(ImageFileName) + ": " + faces.Count + " face(s) in " + DetectionTime.TotalMilliseconds.ToString("0") + " ms");
             return new DetectionResult(faces, this);
+        }
+
+        private void RunBatch()
+        {
+            BatchMode.detectionResultDirectory = Path.Combine(BatchMode.imgFileDirectory, "DetectionResult");
+            Directory.CreateDirectory(BatchMode.detectionResultDirectory);
+            foreach (string file in BatchMode.imgfilenameList)
+            {
+                ImageFileName = file;
+                DetectionResult result = Detect();
+                Rectangle bounds = new Rectangle(Point.Empty, picture.Image.Size);
+                for (int i = 0; i < result.FaceDetected.Length; i++)
+                {
+                    Rectangle face = result.FaceDetected[i];
+                    face.Inflate(face.Width * BatchMode.xExtendPct / 100, face.Height * BatchMode.yExtendPct / 100);
+                    result.FaceDetected[i] = Rectangle.Intersect(face, bounds);
+                }
+                using (FileStream stream = File.Create(Path.Combine(BatchMode.detectionResultDirectory, Path.GetFileNameWithoutExtension(file) + ".xml")))
+                {
+                    new DataContractSerializer(typeof(DetectionResult)).WriteObject(stream, result);
+                }
+            }
         }
 
         private void ShowLog()

@@ -1,5 +1,4 @@
-// Stand-in for an OpenCV wrapper for .NET (none loads here): runs the cascade through
-// libcvextern.so, which the build makes from cvextern.cpp.
+// Stand-in for an OpenCV wrapper for .NET (none loads here): calls cvextern.cpp.
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;

@@ -1,11 +1,10 @@
-// Stand-in for an OpenCV wrapper for .NET (none loads here): FaceDetector.cs calls this through
-// DllImport, and it hands detection on to Debian's OpenCV.
+// Stand-in for an OpenCV wrapper for .NET (none loads here): detection by Debian's OpenCV.
 #include <cstring>
 #include <opencv2/imgcodecs.hpp>
 #include <opencv2/imgproc.hpp>
 #include <opencv2/objdetect.hpp>
 
-// Returns the number of faces written to rects, or -1/-2 when the classifier/image won't load.
+// Returns the count of faces put in rects; -1/-2 if the classifier/image won't load.
 extern "C" int detect_faces(const char* classifierFile, const char* imageFile, int* rects, int max)
 {
     int failure = -1;
