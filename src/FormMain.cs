@@ -45,10 +45,12 @@ namespace TeltaVan
             Stopwatch stopwatch = Stopwatch.StartNew();
             List<Rectangle> faces = FaceDetector.Detect(ClassifierFileName, ImageFileName);
             DetectionTime = stopwatch.Elapsed;
-            Bitmap bitmap = new Bitmap(Image.FromFile(ImageFileName));
+            Bitmap bitmap;
+            using (Image image = Image.FromFile(ImageFileName)) bitmap = new Bitmap(image);
             using (Graphics graphics = Graphics.FromImage(bitmap))
+            using (Pen pen = new Pen(Color.Red, 3))
             {
-                foreach (Rectangle face in faces) graphics.DrawRectangle(new Pen(Color.Red, 3), face);
+                foreach (Rectangle face in faces) graphics.DrawRectangle(pen, face);
             }
             picture.Image = bitmap;
             Log.Write(Path.GetFileName(ImageFileName) + ": " + faces.Count + " face(s) in " + DetectionTime.TotalMilliseconds.ToString("0") + " ms");
