@@ -52,7 +52,7 @@ namespace TeltaVan
             {
                 foreach (Rectangle face in faces) graphics.DrawRectangle(pen, face);
             }
-            picture.Image = bitmap;
+            using (picture.Image) picture.Image = bitmap;
             Log.Write(Path.GetFileName(ImageFileName) + ": " + faces.Count + " face(s) in " + DetectionTime.TotalMilliseconds.ToString("0") + " ms");
             return new DetectionResult(faces, this);
         }
