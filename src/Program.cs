@@ -26,47 +26,47 @@ namespace TeltaVan
                 BatchMode.imgfilenameList = new List<string>();
                 // Order matters: -d must precede -f, because file names and patterns are combined
                 // with the directory at the moment they are read.
-                foreach (string var in args)
+                foreach (string arg in args)
                 { 
-                    if (var == "-d")
+                    if (arg == "-d")
                     {
                         argument = "-d";
                         BatchMode.IsRunningInBatchMode = true;
                     }
-                    else if (var == "-f")
+                    else if (arg == "-f")
                     {
                         argument = "-f";
                         BatchMode.IsRunningInBatchMode = true;
                     }
-                    else if (var == "-ex")
+                    else if (arg == "-ex")
                     {
                         argument = "-ex";
                     }
-                    else if (var == "-ey")
+                    else if (arg == "-ey")
                     {
                         argument = "-ey";
                     }
                     else if (argument == "-d")
                     {
-                        BatchMode.imgFileDirectory = var;
+                        BatchMode.imgFileDirectory = arg;
                     }
                     else if (argument == "-ex")
                     {
                         // Margins must be integers; a non-numeric value throws and ends in the
                         // message box without opening the window.
-                        BatchMode.xExtendPct = int.Parse(var);
+                        BatchMode.xExtendPct = int.Parse(arg);
                     }
                     else if (argument == "-ey")
                     {
-                        BatchMode.yExtendPct = int.Parse(var);
+                        BatchMode.yExtendPct = int.Parse(arg);
                     }
                     else if (argument == "-f")
                     {
                         // A wildcard is expanded against the directory immediately; a pattern
                         // matching nothing adds no files.
-                        if (var.Contains("*"))
+                        if (arg.Contains("*"))
                         {
-                            string[] f = System.IO.Directory.GetFiles(BatchMode.imgFileDirectory, var);
+                            string[] f = System.IO.Directory.GetFiles(BatchMode.imgFileDirectory, arg);
                             foreach (string a in f)
                             {
                                 BatchMode.imgfilenameList.Add(a);
@@ -74,7 +74,7 @@ namespace TeltaVan
                         }
                         else
                         {
-                            string fullpathname = System.IO.Path.Combine(BatchMode.imgFileDirectory, var);
+                            string fullpathname = System.IO.Path.Combine(BatchMode.imgFileDirectory, arg);
                             BatchMode.imgfilenameList.Add(fullpathname);
                         }
                     }
