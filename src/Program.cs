@@ -66,10 +66,9 @@ namespace TeltaVan
                         // matching nothing adds no files.
                         if (arg.Contains("*"))
                         {
-                            string[] f = System.IO.Directory.GetFiles(BatchMode.imgFileDirectory, arg);
-                            foreach (string a in f)
+                            foreach (string file in System.IO.Directory.GetFiles(BatchMode.imgFileDirectory, arg))
                             {
-                                BatchMode.imgfilenameList.Add(a);
+                                BatchMode.imgfilenameList.Add(file);
                             }
                         }
                         else
