@@ -13,12 +13,12 @@ namespace TeltaVan
 
         public static List<Rectangle> Detect(string classifierFileName, string imageFileName)
         {
-            int[] r = new int[4 * 256];
-            int count = detect_faces(classifierFileName ?? "", imageFileName ?? "", r, 256);
+            int[] rects = new int[4 * 256];
+            int count = detect_faces(classifierFileName ?? "", imageFileName ?? "", rects, 256);
             if (count == -1) throw new FileLoadException("Cannot load the classifier file \"" + classifierFileName + "\".");
             if (count < 0) throw new FileLoadException("Cannot load the image file \"" + imageFileName + "\".");
             List<Rectangle> faces = new List<Rectangle>();
-            for (int i = 0; i < 4 * count; i += 4) faces.Add(new Rectangle(r[i], r[i + 1], r[i + 2], r[i + 3]));
+            for (int i = 0; i < 4 * count; i += 4) faces.Add(new Rectangle(rects[i], rects[i + 1], rects[i + 2], rects[i + 3]));
             return faces;
         }
     }
