@@ -73,8 +73,7 @@ namespace TeltaVan
                         }
                         else
                         {
-                            string fullpathname = System.IO.Path.Combine(BatchMode.imgFileDirectory, arg);
-                            BatchMode.imgfilenameList.Add(fullpathname);
+                            BatchMode.imgfilenameList.Add(System.IO.Path.Combine(BatchMode.imgFileDirectory, arg));
                         }
                     }
                 } 
