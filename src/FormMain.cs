@@ -61,6 +61,7 @@ namespace TeltaVan
         {
             BatchMode.detectionResultDirectory = Path.Combine(BatchMode.imgFileDirectory, "DetectionResult");
             Directory.CreateDirectory(BatchMode.detectionResultDirectory);
+            DataContractSerializer serializer = new DataContractSerializer(typeof(DetectionResult));
             foreach (string file in BatchMode.imgfilenameList)
             {
                 ImageFileName = file;
@@ -74,7 +75,7 @@ namespace TeltaVan
                 }
                 using (FileStream stream = File.Create(Path.Combine(BatchMode.detectionResultDirectory, Path.GetFileNameWithoutExtension(file) + ".xml")))
                 {
-                    new DataContractSerializer(typeof(DetectionResult)).WriteObject(stream, result);
+                    serializer.WriteObject(stream, result);
                 }
             }
         }
